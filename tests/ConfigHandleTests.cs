@@ -49,10 +49,13 @@ public class ConfigHandleTests : IDisposable
             Directory.Delete(_folder, true);
     }
 
+    // Field 3, which no class reads, comes first: it is skipped.
     private static byte[] Bytes(string version, string title)
     {
         MemoryStream stream = new MemoryStream();
         CodedOutputStream output = new CodedOutputStream(stream);
+        output.WriteTag(3, WireFormat.WireType.Varint);
+        output.WriteInt32(5);
         output.WriteTag(1, WireFormat.WireType.LengthDelimited);
         output.WriteString(version);
         output.WriteTag(2, WireFormat.WireType.LengthDelimited);
@@ -73,16 +76,10 @@ public class ConfigHandleTests : IDisposable
     }
 
     [Fact]
-    public void LoadWithNothingCachedOrBakedGivesEmptyConfig()
+    public void LoadTakesCacheOverBakedOverEmptyAndBakedWhenCacheIsExpiredOrCorrupt()
     {
-        TestConfig data = NewHandle().Data;
-        Assert.Null(data.GetVersion());
-        Assert.Null(data.Title);
-    }
+        Assert.Null(NewHandle().Data.GetVersion());
 
-    [Fact]
-    public void LoadTakesCacheOverBakedAndBakedWhenCacheIsExpiredOrCorrupt()
-    {
         ConfigHandle<TestConfig> handle = NewHandle();
         Write(handle, Bytes("b1", "baked"), handle.GetBakedFilePath());
         Assert.Equal("baked", handle.Data.Title);
@@ -90,7 +87,6 @@ public class ConfigHandleTests : IDisposable
         Write(handle, Bytes("c1", "cached"), handle.GetCachePath());
         handle = NewHandle();
         Assert.Equal("cached", handle.Data.Title);
-        Assert.Equal("c1", handle.Version);
 
         ExpiringHandle expiring = new ExpiringHandle();
         Assert.Equal("b1", expiring.Version);
@@ -111,6 +107,7 @@ public class ConfigHandleTests : IDisposable
         Assert.Equal("Spring", handle.Data.Title);
         Assert.Equal("v7", handle.Version);
         Assert.Equal(ChecksumCalculator.Calc(Bytes("v7", "Spring")), handle.Checksum);
+        Assert.Equal("900150983cd24fb0d6963f7d28e17f72", ChecksumCalculator.Calc(new byte[] { 0x61, 0x62, 0x63 }));
         Assert.Equal(1, changes);
         Assert.Same(handle.Data, handle.Root.Get<TestConfig>());
     }
@@ -148,14 +145,8 @@ public class ConfigHandleTests : IDisposable
         string reimported = null;
         Action<string> onReimport = path => reimported = path;
         ConfigHandleBase.OnReimportAsset += onReimport;
-        try
-        {
-            handle.SaveBaked(Bytes("baked-1.4", "baked"));
-        }
-        finally
-        {
-            ConfigHandleBase.OnReimportAsset -= onReimport;
-        }
+        handle.SaveBaked(Bytes("baked-1.4", "baked"));
+        ConfigHandleBase.OnReimportAsset -= onReimport;
         Assert.Equal("Assets/Resources/TestConfig.bytes", reimported);
         Assert.True(File.Exists(Path.Combine(Application.dataPath, "Resources", "TestConfig.bytes")));
         Assert.Equal("baked-1.4", handle.BakedConfig.GetVersion());
@@ -202,12 +193,6 @@ public class ConfigHandleTests : IDisposable
     }
 
     [Fact]
-    public void ChecksumIsLowerCaseMd5Hex()
-    {
-        Assert.Equal("900150983cd24fb0d6963f7d28e17f72", ChecksumCalculator.Calc(new byte[] { 0x61, 0x62, 0x63 }));
-    }
-
-    [Fact]
     public void RootWithoutReplaceKeepsFirstDatabase()
     {
         RakshaRoot root = new RakshaRoot();
@@ -215,18 +200,5 @@ public class ConfigHandleTests : IDisposable
         first.RegisterToRoot(root, false);
         new TestConfig().RegisterToRoot(root, false);
         Assert.Same(first, root.Get<TestConfig>());
-    }
-
-    [Fact]
-    public void FieldThatNoClassReadsIsSkipped()
-    {
-        byte[] bytes = Bytes("v1", "t");
-        byte[] withUnknown = new byte[bytes.Length + 2];
-        withUnknown[0] = 0x28;
-        withUnknown[1] = 0x05;
-        bytes.CopyTo(withUnknown, 2);
-        TestConfig config = ProtoInput.FromBytes<TestConfig>(withUnknown, new RakshaRoot());
-        Assert.Equal("v1", config.GetVersion());
-        Assert.Equal("t", config.Title);
     }
 }

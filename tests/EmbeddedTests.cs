@@ -46,14 +46,8 @@ public class EmbeddedTests
             seenException = e;
             return given;
         };
-        try
-        {
-            Assert.Same(given, Component("{not json").TypedItem);
-        }
-        finally
-        {
-            AbstractUnityEmbeddedRakshaItem.JsonDeserializeFailedHandle = null;
-        }
+        Assert.Same(given, Component("{not json").TypedItem);
+        AbstractUnityEmbeddedRakshaItem.JsonDeserializeFailedHandle = null;
         Assert.Equal(typeof(TestItem), seenType);
         Assert.NotNull(seenException);
     }
