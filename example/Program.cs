@@ -47,10 +47,11 @@ public static class Program
         output.WriteTag(2, WireFormat.WireType.LengthDelimited);
         output.WriteString(args[2]);
         output.Flush();
+        byte[] bytes = serverBytes.ToArray();
 
         ConfigHandle<ExampleConfig> handle = new ConfigHandle<ExampleConfig>(new RakshaRoot(), new RakshaRoot());
-        handle.Set(serverBytes.ToArray());
-        handle.Save(serverBytes.ToArray());
+        handle.Set(bytes);
+        handle.Save(bytes);
 
         ConfigHandle<ExampleConfig> nextStart = new ConfigHandle<ExampleConfig>(new RakshaRoot(), new RakshaRoot());
         Console.WriteLine("loaded " + nextStart.Name + " " + nextStart.Version + " \"" + nextStart.Data.Title
